@@ -1,0 +1,31 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Deactivates its object timer seconds after every enable, so each reactivation restarts the
+/// countdown.
+/// </summary>
+public class SetFalseMe : MonoBehaviour {
+    public float timer = 3;
+    void OnEnable() {        
+		Invoke("SetFalse", timer);
+	}
+
+	void OnDisable() {
+		
+	}
+
+	void Start () {
+		
+	}
+
+	void Update () {
+
+	}
+
+	void SetFalse() {
+		gameObject.SetActive (false);
+	}
+
+
+}
