@@ -51,4 +51,10 @@ public class PlayerFuel : MonoBehaviour
 		}
 	}
 
+	void ShowLevelFailBox ()
+	{
+		AllSkidSounds.SetActive (false);
+		ReviveObjects.SetActive (true);
+	}
+
 }
