@@ -134,7 +134,8 @@ namespace UnityEngine
         internal void Call(string method, object value = null)
         {
             MethodInfo info = GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-            info?.Invoke(this, info.GetParameters().Length == 0 ? null : new[] { value });
+            try { info?.Invoke(this, info.GetParameters().Length == 0 ? null : new[] { value }); }
+            catch (TargetInvocationException e) { Console.Error.WriteLine(e.InnerException); }
         }
     }
 
