@@ -164,7 +164,7 @@ public static class Program
         pickUps.Revive = Prefab("RevivePickUp");
         pickUps.CashPoints = new[] { 20, 220 };
         pickUps.FuelPoints = new[] { 60 };
-        pickUps.HealthPoints = new[] { 80 };
+        pickUps.HealthPoints = new[] { 80, 280 };
         pickUps.SlowMPoints = new[] { 140 };
         pickUps.BoostPoints = new[] { 160 };
         pickUps.RevivePoints = new[] { 180 };

@@ -255,14 +255,15 @@ namespace UnityEngine
 
     public class AudioSource : Behaviour
     {
-        /// <summary>The names of the clips heard, that is played while not muted.</summary>
+        /// <summary>The names of the clips heard, that is played by a source not muted at the end of the frame.</summary>
         public static readonly List<string> heard = new List<string>();
+        internal static readonly List<(AudioSource source, string clip)> played = new List<(AudioSource, string)>();
         public bool mute, loop, playOnAwake = true, isPlaying;
         public float volume = 1;
 
         public void PlayOneShot(AudioClip clip, float volumeScale = 1)
         {
-            if (!mute && clip != null) heard.Add(clip.name);
+            if (clip != null) played.Add((this, clip.name));
         }
 
         public void Play() => isPlaying = true;
@@ -343,6 +344,8 @@ namespace UnityEngine
                 invokes.Remove(next);
                 next.target.Call(next.method);
             }
+            AudioSource.heard.AddRange(AudioSource.played.Where(p => !p.source.mute).Select(p => p.clip));
+            AudioSource.played.Clear();
             Input.key = null;
             Input.touches = new Touch[0];
         }
@@ -357,6 +360,7 @@ namespace UnityEngine
             Input.key = null;
             Input.touches = new Touch[0];
             AudioSource.heard.Clear();
+            AudioSource.played.Clear();
         }
     }
 }
