@@ -14,7 +14,7 @@ namespace FMODUnity
 
         public static FMOD.Studio.EventInstance CreateInstance(string path)
         {
-            var instance = new FMOD.Studio.EventInstance(path);
+            var instance = new FMOD.Studio.EventInstance();
             created.Add(instance);
             return instance;
         }
@@ -25,19 +25,15 @@ namespace FMOD.Studio
 {
     public class EventInstance
     {
-        public readonly string path;
-        public bool started;
         readonly Dictionary<string, ParameterInstance> parameters = new Dictionary<string, ParameterInstance>();
         float volume = 1;
-
-        public EventInstance(string path) { this.path = path; }
 
         public void getParameter(string name, out ParameterInstance instance)
         {
             if (!parameters.TryGetValue(name, out instance)) parameters[name] = instance = new ParameterInstance();
         }
 
-        public void start() => started = true;
+        public void start() { }
         public void setVolume(float value) => volume = value;
         public void getVolume(out float value) => value = volume;
     }
