@@ -28,7 +28,6 @@ public class OpponenetCrash : MonoBehaviour
         // Needs a child named "OPShadow" and moves it to this car's origin.
         transform.FindChild("OPShadow").gameObject.transform.localPosition = new Vector3(0, 0,0);
         source = GetComponent<AudioSource>();
-        myInatialPos = gameObject.transform.localPosition;
         myInatialRot = gameObject.transform.localRotation;
         // The engine sound loops only when the SOUND setting is 1. Volume is set to 0.5 either
         // way.
@@ -61,6 +60,7 @@ public class OpponenetCrash : MonoBehaviour
         Vector3 temp = transform.localPosition;
         temp.x += setLinePos;
         transform.localPosition = temp;
+        myInatialPos = gameObject.transform.localPosition;
 
         if (setLinePos == 0)
         {
@@ -141,8 +141,8 @@ public class OpponenetCrash : MonoBehaviour
         }
     }
     /// <summary>
-    /// Clears playMeOnce so the next hit can play, then puts the car back at the local pose it had
-    /// when Start began.
+    /// Clears playMeOnce so the next hit can play, then puts the car back in its lane at the local
+    /// pose Start gave it.
     /// </summary>
     void Reposition()
     { 

@@ -138,6 +138,7 @@ public class RaceTests
         Assert.False(car.GetComponent<BoxCollider>().enabled || car.transform.FindChild("OPShadow").gameObject.activeSelf);
         Program.Do("wait 3.1");
         Assert.True(car.GetComponent<BoxCollider>().enabled && car.transform.FindChild("OPShadow").gameObject.activeSelf);
+        Assert.Equal(3.8f, car.transform.localPosition.x);
     }
 
     [Fact]
