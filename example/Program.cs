@@ -109,6 +109,7 @@ public static class Program
         player.speedBreakPointB = new[] { 300, 330 };
         player.speedBreakPointC = new[] { 450, 460 };
         player.speedBreakPointD = new[] { 520, 530 };
+        player.speedBreakPointE = new[] { 560, 570 };
         Obj("Main Camera");
         GameObject finalCam = Obj("LevelComplete Cam");
 
@@ -206,6 +207,7 @@ public static class Program
         speed.speedBreakPointB = new[] { 300, 330 };
         speed.speedBreakPointC = new[] { 450, 460 };
         speed.speedBreakPointD = new[] { 520, 530 };
+        speed.speedBreakPointE = new[] { 560, 570 };
         speed.CarSpeedText = Add<Text>(Obj("SpeedText"));
         Image bar = Add<Image>(Obj("FuelBar"));
         PlayerFuel fuel = Add<PlayerFuel>(bar.gameObject);

@@ -51,7 +51,7 @@ public class PlayerCarSpeedManager : MonoBehaviour {
 
 
         }
-        // Stretches are tested in order A to D and the first match wins. carBreak stays set until
+        // Stretches are tested in order A to E and the first match wins. carBreak stays set until
         // the car is outside all of them, so speed holds near minSpeed for the rest of the
         // stretch.
         if (playerCar.currentPoint >= speedBreakPointA[0] && playerCar.currentPoint <= speedBreakPointA[1])
@@ -103,6 +103,15 @@ public class PlayerCarSpeedManager : MonoBehaviour {
                 playerCar.ChangeSpeed(playerCar.speed);
 
 
+            }
+        }
+        else if (playerCar.currentPoint >= speedBreakPointE[0] && playerCar.currentPoint <= speedBreakPointE[1])
+        {
+            if (playerCar.speed > minSpeed)
+            {
+                carBreak = true;
+                playerCar.speed -= speedDeccrement;
+                playerCar.ChangeSpeed(playerCar.speed);
             }
         }
         else

@@ -184,7 +184,7 @@ public class PlayerCar_AI : MonoBehaviour {
 
 
 		// Each speedBreakPoint array is read as an inclusive [start, end] range of path points and
-		// needs at least two entries; E is never checked.
+		// needs at least two entries.
 		if (myHM.currentPoint >= speedBreakPointA[0] && myHM.currentPoint <= speedBreakPointA[1] && !overSpeed) {
 			carBreak = true;
 		} else if (myHM.currentPoint >= speedBreakPointB[0] && myHM.currentPoint <= speedBreakPointB[1] && !overSpeed) {
@@ -192,6 +192,8 @@ public class PlayerCar_AI : MonoBehaviour {
 		}else if (myHM.currentPoint >= speedBreakPointC[0] && myHM.currentPoint <= speedBreakPointC[1] && !overSpeed) {
 			carBreak = true;
 		}else if (myHM.currentPoint >= speedBreakPointD[0] && myHM.currentPoint <= speedBreakPointD[1] && !overSpeed) {
+			carBreak = true;
+		}else if (myHM.currentPoint >= speedBreakPointE[0] && myHM.currentPoint <= speedBreakPointE[1] && !overSpeed) {
 			carBreak = true;
 		}
 		

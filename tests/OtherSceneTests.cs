@@ -9,10 +9,13 @@ public class OtherSceneTests
     {
         Assert.Contains("speed=\"29 Mph\"", Play("classic", "wait 10")[0]);
         hoMove mover = Find<hoMove>("GrandParent");
-        while (mover.currentPoint < 100) Engine.Frame();
-        float entering = mover.speed;
-        while (mover.currentPoint < 110) Engine.Frame();
-        Assert.InRange(mover.speed, 5, entering - 5);
+        foreach (int stretch in new[] { 100, 560 })
+        {
+            while (mover.currentPoint < stretch) Engine.Frame();
+            float entering = mover.speed;
+            while (mover.currentPoint < stretch + 10) Engine.Frame();
+            Assert.InRange(mover.speed, 5, entering - 5);
+        }
     }
 
     [Fact]

@@ -33,6 +33,10 @@ public class RaceTests
         hoMove mover = Find<hoMove>("GrandParent");
         while (mover.currentPoint < 110) Engine.Frame();
         Assert.InRange(mover.speed, 40, 90);
+        while (mover.currentPoint < 559) Engine.Frame();
+        float entering = mover.speed;
+        while (mover.currentPoint < 570) Engine.Frame();
+        Assert.InRange(mover.speed, 40, entering - 5);
     }
 
     [Fact]
