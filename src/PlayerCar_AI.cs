@@ -289,17 +289,18 @@ public class PlayerCar_AI : MonoBehaviour {
 				}
 			}
 		} else {
+			lastPosition = transform.position;
 			if (REFILL) {
 				if (!onceFuel) {
-					// Resetting distance makes the next frame jump the bar back to the 1.3
-					// formula, so the +0.2 below is overwritten unless input is still locked.
-					distanceTravelled = 0;
 					source.PlayOneShot(fuelPickUp);
 					if (playerFuelBar.gameObject.GetComponent<Image>().fillAmount <= 0.9f) {
 						playerFuelBar.gameObject.GetComponent<Image>().fillAmount += 0.2f;
 					} else if (playerFuelBar.gameObject.GetComponent<Image>().fillAmount <= 1 && playerFuelBar.gameObject.GetComponent<Image>().fillAmount > 0.9f) {
 						playerFuelBar.gameObject.GetComponent<Image>().fillAmount = 1;
 					}
+					// The distance is brought back to match the refilled bar, so the 1.3 formula
+					// goes on from it.
+					distanceTravelled = Mathf.Min(distanceTravelled, (1.3f - playerFuelBar.fillAmount) * 1600);
 					REFILL = false;
 				}
 			}
@@ -415,7 +416,7 @@ public class PlayerCar_AI : MonoBehaviour {
 		//---------------------------------
 
 		else if (obj.GetComponent<Collider>().gameObject.tag == "FuelPickUp") {
-			source.PlayOneShot(boostCollect);
+			source.PlayOneShot(fuelCollect);
 			REFILL = true;
 			obj.gameObject.SetActive(false);
 		}

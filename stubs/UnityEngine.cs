@@ -202,6 +202,7 @@ namespace UnityEngine
     {
         public static float Lerp(float a, float b, float t) => a + (b - a) * Math.Clamp(t, 0f, 1f);
         public static float Sign(float f) => f >= 0 ? 1 : -1;
+        public static float Min(float a, float b) => Math.Min(a, b);
     }
 
     public static class Random

@@ -67,6 +67,7 @@ public class RaceTests
         Assert.Contains("speed=\"150 Mph\"", screen[4]);
         Assert.DoesNotContain("BoostEffect", screen[5]);
         Assert.InRange(Number(screen[5], "speed=\"(\\d+)"), 100, 140);
+        Assert.InRange(Number(screen[2], "fuel=0\\.(\\d+)") - Number(screen[5], "fuel=0\\.(\\d+)"), 0, 30);
     }
 
     [Fact]
@@ -106,8 +107,8 @@ public class RaceTests
     public void PickUps_FuelRefillsAndHealthRestoresOneStepOrFillsWhenLessIsMissing()
     {
         string[] screen = Play("race", "set Tutorial 4", "wait 25", "hit FuelPickUp", "wait 0.1", "hit Opponent", "hit Opponent", "hit HealthPickUp", "hit HealthPickUp");
-        Assert.InRange(Number(screen[1], "fuel=0\\.(\\d+)"), 30, 90);
-        Assert.Contains("fuel=1.00", screen[3]);
+        Assert.InRange(Number(screen[1], "fuel=0\\.(\\d+)"), 30, 70);
+        Assert.InRange(Number(screen[3], "fuel=0\\.(\\d+)") - Number(screen[1], "fuel=0\\.(\\d+)"), 17, 20);
         Assert.Contains("health=0.60", screen[5]);
         Assert.Contains("health=0.80", screen[6]);
         Assert.Contains("health=1.00", screen[7]);
