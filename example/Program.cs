@@ -32,7 +32,6 @@ public static class Program
     {
         Engine.Reset();
         PlayerPrefs.DeleteAll();
-        FMODUnity.RuntimeManager.created.Clear();
         quit = false;
         screen = scene == "classic" ? Classic() : scene == "shop" ? Shop() : Race();
     }

@@ -33,6 +33,11 @@ public class PlayerSound : MonoBehaviour {
 		LoadParam.setValue(-2000 + 2000 * hm.speed / 120);
 	}
 
+	void OnDestroy() {
+		playerEvt.stop (FMOD.Studio.STOP_MODE.IMMEDIATE);
+		playerEvt.release ();
+	}
+
 	/// <summary>
 	/// Mutes by volume instead of stopping, so the event keeps running and PlayEvent resumes it.
 	/// </summary>

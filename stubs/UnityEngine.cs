@@ -351,8 +351,11 @@ namespace UnityEngine
             Input.touches = new Touch[0];
         }
 
+        /// <summary>Unloads the scene: OnDestroy for each script that has woken, then an empty world.</summary>
         public static void Reset()
         {
+            foreach (MonoBehaviour b in objects.SelectMany(o => o.components).OfType<MonoBehaviour>().Where(b => b.awoken).ToList())
+                b.Call("OnDestroy");
             objects.Clear();
             invokes.Clear();
             time = 0;

@@ -226,8 +226,12 @@ public class RaceTests
         Assert.Contains(",muted", Program.Do("wait 0.1"));
         Find<PlayerSound>("PlayerSound").PlayEvent();
         Assert.DoesNotContain(",muted", Program.Do("wait 0.1"));
+        FMOD.Studio.EventInstance engine = FMODUnity.RuntimeManager.created.Last();
 
         screen = Play("race", "wait 8", "hit FinishLine");
+        engine.getPlaybackState(out FMOD.Studio.PLAYBACK_STATE state);
+        Assert.Equal(FMOD.Studio.PLAYBACK_STATE.STOPPED, state);
+        Assert.DoesNotContain(engine, FMODUnity.RuntimeManager.created);
         Assert.Contains("muted heard=[]", screen[0]);
         Assert.Contains("heard=[]", screen[1]);
         Assert.True(Engine.objects.First(o => o.tag == "Opponent").GetComponent<AudioSource>().mute);
