@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Plays the shop car sound every frame while sound is on.
+/// Keeps the shop car sound playing, one copy at a time, while sound is on.
 /// </summary>
 public class ShopCarSoundManager : MonoBehaviour {
 	
@@ -14,8 +14,9 @@ public class ShopCarSoundManager : MonoBehaviour {
     }
 
     void Update () {
-        if (PlayerPrefs.GetInt ("SOUND", 0) == 1) {
-            GetComponent<AudioSource> ().PlayOneShot (ShopCarSound);
+        if (PlayerPrefs.GetInt ("SOUND", 0) == 1 && !GetComponent<AudioSource> ().isPlaying) {
+            GetComponent<AudioSource> ().clip = ShopCarSound;
+            GetComponent<AudioSource> ().Play ();
         }
     }
 

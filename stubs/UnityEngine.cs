@@ -261,13 +261,19 @@ namespace UnityEngine
         internal static readonly List<(AudioSource source, string clip)> played = new List<(AudioSource, string)>();
         public bool mute, loop, playOnAwake = true, isPlaying;
         public float volume = 1;
+        public AudioClip clip;
 
         public void PlayOneShot(AudioClip clip, float volumeScale = 1)
         {
             if (clip != null) played.Add((this, clip.name));
         }
 
-        public void Play() => isPlaying = true;
+        /// <summary>Starts the clip; the stand-in has no clip lengths, so it plays on until paused.</summary>
+        public void Play()
+        {
+            if (clip != null) played.Add((this, clip.name));
+            isPlaying = true;
+        }
         public void Pause() => isPlaying = false;
     }
 

@@ -39,11 +39,11 @@ public class OtherSceneTests
     }
 
     [Fact]
-    public void ShopCarSound_PlaysEveryFrameWhileSoundIsOn()
+    public void ShopCarSound_PlaysOneCopyAtATimeWhileSoundIsOn()
     {
-        string[] screen = Play("shop", "set SOUND 1", "wait 1", "set SOUND 0", "wait 1");
-        Assert.Contains("heard=[ShopCarSoundx30]", screen[1]);
-        Assert.Contains("heard=[]", screen[3]);
+        string[] screen = Play("shop", "wait 1", "set SOUND 1", "wait 1");
+        Assert.Contains("heard=[]", screen[0]);
+        Assert.Contains("heard=[ShopCarSound]", screen[2]);
     }
 
     [Fact]
