@@ -4,9 +4,9 @@ public class LerpFunc : MonoBehaviour {
     public float minimum = -1.0F;
     public float maximum = 1.0F;
     /// <summary>
-    /// Static, so every LerpFunc shares one sweep phase.
+    /// Each LerpFunc keeps its own sweep phase.
     /// </summary>
-    static float t = 1.0f;
+    float t = 1.0f;
     void Update()
     {
         transform.position = new Vector3(Mathf.Lerp(minimum, maximum, t),0,0);

@@ -12,7 +12,7 @@ public class SetFalseMe : MonoBehaviour {
 	}
 
 	void OnDisable() {
-		
+		CancelInvoke("SetFalse");
 	}
 
 	void Start () {

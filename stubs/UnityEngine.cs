@@ -128,6 +128,7 @@ namespace UnityEngine
         internal bool awoken, started;
 
         public void Invoke(string method, float seconds) => Engine.invokes.Add((this, method, Engine.time + seconds));
+        public void CancelInvoke(string method) => Engine.invokes.RemoveAll(i => i.target == this && i.method == method);
 
         public static void print(object message) => Console.Error.WriteLine(message);
 
