@@ -23,7 +23,7 @@ namespace FMODUnity
 
 namespace FMOD.Studio
 {
-    public enum STOP_MODE { ALLOWFADEOUT, IMMEDIATE }
+    public enum STOP_MODE { IMMEDIATE }
 
     public enum PLAYBACK_STATE { PLAYING, STOPPED }
 
