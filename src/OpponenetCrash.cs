@@ -16,8 +16,8 @@ public class OpponenetCrash : MonoBehaviour
     public hoMove playerMover;
     public AudioSource source;
 
-    Vector3 myInatialPos;
-    Quaternion myInatialRot;
+    Vector3 myInitialPos;
+    Quaternion myInitialRot;
  
     void Awake()
     {
@@ -26,9 +26,9 @@ public class OpponenetCrash : MonoBehaviour
     void Start()
     {
         // Needs a child named "OPShadow" and moves it to this car's origin.
-        transform.FindChild("OPShadow").gameObject.transform.localPosition = new Vector3(0, 0,0);
+        transform.FindChild("OPShadow").localPosition = new Vector3(0, 0,0);
         source = GetComponent<AudioSource>();
-        myInatialRot = gameObject.transform.localRotation;
+        myInitialRot = transform.localRotation;
         // The engine sound loops only when the SOUND setting is 1. Volume is set to 0.5 either
         // way.
         if (PlayerPrefs.GetInt("SOUND", 0) == 1)
@@ -60,7 +60,7 @@ public class OpponenetCrash : MonoBehaviour
         Vector3 temp = transform.localPosition;
         temp.x += setLinePos;
         transform.localPosition = temp;
-        myInatialPos = gameObject.transform.localPosition;
+        myInitialPos = transform.localPosition;
 
         if (setLinePos == 0)
         {
@@ -84,7 +84,7 @@ public class OpponenetCrash : MonoBehaviour
         transform.FindChild("OPShadow").gameObject.SetActive(false);
         // The hit animation speed follows the player's speed. Speed 50 gives 1.0, 100 gives 2.0,
         // and 0 freezes the clip.
-        float getVal = playerMover.speed / 50;
+        float hitAnimSpeed = playerMover.speed / 50;
         // Ignores further hits until Reposition runs 3 seconds later.
         if (!playMeOnce)
         {
@@ -100,11 +100,11 @@ public class OpponenetCrash : MonoBehaviour
                 {
                     case (1):
                         hitAnim.Play("CarHit_Mid");
-                        hitAnim["CarHit_Mid"].speed = getVal;
+                        hitAnim["CarHit_Mid"].speed = hitAnimSpeed;
                         break;
                     case (2):
                         hitAnim.Play("CarHit_Mid 1");
-                        hitAnim["CarHit_Mid 1"].speed = getVal;
+                        hitAnim["CarHit_Mid 1"].speed = hitAnimSpeed;
                         break;
                 }
             }
@@ -114,11 +114,11 @@ public class OpponenetCrash : MonoBehaviour
                 {
                     case (1):
                         hitAnim.Play("CarHit_Right");
-                        hitAnim["CarHit_Right"].speed = getVal;
+                        hitAnim["CarHit_Right"].speed = hitAnimSpeed;
                         break;
                     case (2):
                         hitAnim.Play("CarHit_Right 1");
-                        hitAnim["CarHit_Right 1"].speed = getVal;
+                        hitAnim["CarHit_Right 1"].speed = hitAnimSpeed;
                         break;
                 }
             }
@@ -128,11 +128,11 @@ public class OpponenetCrash : MonoBehaviour
                 {
                     case (1):
                         hitAnim.Play("CarHit_Left");
-                        hitAnim["CarHit_Left"].speed = getVal;
+                        hitAnim["CarHit_Left"].speed = hitAnimSpeed;
                         break;
                     case (2):
                         hitAnim.Play("CarHit_Left 1");
-                        hitAnim["CarHit_Left 1"].speed = getVal;
+                        hitAnim["CarHit_Left 1"].speed = hitAnimSpeed;
                         break;
                 }
             }
@@ -150,7 +150,7 @@ public class OpponenetCrash : MonoBehaviour
         source.Play();
         playMeOnce = false;
         GetComponent<BoxCollider>().enabled = true;
-        gameObject.transform.localPosition = myInatialPos;
-        gameObject.transform.localRotation = myInatialRot;
+        transform.localPosition = myInitialPos;
+        transform.localRotation = myInitialRot;
     }
 }
