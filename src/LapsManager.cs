@@ -60,7 +60,7 @@ public class LapsManager : MonoBehaviour {
             }
             if(currentLap > totalLaps)
             {
-                myCarSpeed.LevelComBehaviuor();
+                myCarSpeed.LevelCompleteBehaviour();
                 crossTheLine = true;
                 Invoke("levelComplete", 5.0f);
             }

@@ -62,7 +62,7 @@ public class PlayerCar_AI : MonoBehaviour {
 	public AudioClip crash_1, crash_2, crash_3, crash_4;
 
 	public Text CarSpeedText;
-	float timer1 = 1f, timer2 = 1f;
+	float nextWarningTime = 1f, warningInterval = 1f;
 	float levelSpeed;
 
 	public float maxSpeed = 100, minSpeed = 20, speedIncrement = 0.1f, speedDeccrement = 0.2f;
@@ -81,7 +81,7 @@ public class PlayerCar_AI : MonoBehaviour {
 
 	public GameObject finalCam;
 
-	public Translate frontL, frontR, rareL, rareR;
+	public Translate frontL, frontR, rearL, rearR;
 
     public ParticleSystem dust;
 
@@ -102,12 +102,12 @@ public class PlayerCar_AI : MonoBehaviour {
 
         frontL = GameObject.Find("PlayerObjects/PlayerCars/L200-FBX/Left Pivot/Left_Front").GetComponent<Translate>();
         frontR = GameObject.Find("PlayerObjects/PlayerCars/L200-FBX/Right Pivot/Right_Front").GetComponent<Translate>();
-        rareL = GameObject.Find("PlayerObjects/PlayerCars/L200-FBX/Right_Rear").GetComponent<Translate>();
-        rareR = GameObject.Find("PlayerObjects/PlayerCars/L200-FBX/Left_Rear").GetComponent<Translate>();
+        rearL = GameObject.Find("PlayerObjects/PlayerCars/L200-FBX/Right_Rear").GetComponent<Translate>();
+        rearR = GameObject.Find("PlayerObjects/PlayerCars/L200-FBX/Left_Rear").GetComponent<Translate>();
         frontL.enabled = false;
         frontR.enabled = false;
-        rareL.enabled = false;
-        rareR.enabled = false;
+        rearL.enabled = false;
+        rearR.enabled = false;
 
         oppCars = GameObject.Find("OppnentCars");
         oppCars.SetActive(true);
@@ -307,10 +307,10 @@ public class PlayerCar_AI : MonoBehaviour {
 		}
 
 		if (playerFuelBar.fillAmount < 0.3) {
-			// Low fuel and low health share timer1, so together they still play at most one
+			// Low fuel and low health share nextWarningTime, so together they still play at most one
 			// warning per second.
-			if (Time.time > timer1) {                
-				timer1 = Time.time + timer2;
+			if (Time.time > nextWarningTime) {                
+				nextWarningTime = Time.time + warningInterval;
 				source.PlayOneShot(lowFuel, 0.5f);
 			}
 			fuelTank.gameObject.GetComponent<Animator>().SetInteger("HealthFuel", 1);
@@ -321,8 +321,8 @@ public class PlayerCar_AI : MonoBehaviour {
 		// Warns once healthPoint is within 3 of maxAllowHit, e.g. from 3 hits onward when
 		// maxAllowHit is 5.
 		if (healthPoint > maxAllowHit-3) {
-			if (Time.time > timer1) {                
-				timer1 = Time.time + timer2;
+			if (Time.time > nextWarningTime) {                
+				nextWarningTime = Time.time + warningInterval;
 				source.PlayOneShot(lowHealth, 0.5f);
 			}
 			repairImg.gameObject.GetComponent<Animator> ().SetInteger ("HealthFuel", 1);
@@ -505,8 +505,8 @@ public class PlayerCar_AI : MonoBehaviour {
 			myHM.enabled = true;
 			frontL.enabled = true;
 			frontR.enabled = true;
-			rareL.enabled = true;
-			rareR.enabled = true;
+			rearL.enabled = true;
+			rearR.enabled = true;
 
 			conditionalBreak = false;
 			overSpeed = false;
@@ -573,7 +573,7 @@ public class PlayerCar_AI : MonoBehaviour {
 		transform.FindChild ("Shadow").gameObject.SetActive (false);
 	}
 
-	public void LevelComBehaviuor () {
+	public void LevelCompleteBehaviour () {
 		oppCars.SetActive (false);
 		boostObj.SetActive (false);
 		slowMotionObj.SetActive (false);
