@@ -146,7 +146,7 @@ public class PlayerCar_AI : MonoBehaviour {
         }
         else
         {
-            dust.maxParticles = (int)myHM.speed * 1;
+            dust.maxParticles = (int)myHM.speed;
         }
         
         myAnim.speed = myHM.speed / 40;
@@ -293,10 +293,10 @@ public class PlayerCar_AI : MonoBehaviour {
 			if (REFILL) {
 				if (!onceFuel) {
 					source.PlayOneShot(fuelPickUp);
-					if (playerFuelBar.gameObject.GetComponent<Image>().fillAmount <= 0.9f) {
-						playerFuelBar.gameObject.GetComponent<Image>().fillAmount += 0.2f;
-					} else if (playerFuelBar.gameObject.GetComponent<Image>().fillAmount <= 1 && playerFuelBar.gameObject.GetComponent<Image>().fillAmount > 0.9f) {
-						playerFuelBar.gameObject.GetComponent<Image>().fillAmount = 1;
+					if (playerFuelBar.fillAmount <= 0.9f) {
+						playerFuelBar.fillAmount += 0.2f;
+					} else if (playerFuelBar.fillAmount <= 1 && playerFuelBar.fillAmount > 0.9f) {
+						playerFuelBar.fillAmount = 1;
 					}
 					// The distance is brought back to match the refilled bar, so the 1.3 formula
 					// goes on from it.
@@ -374,7 +374,7 @@ public class PlayerCar_AI : MonoBehaviour {
 	}
 
 	void OnTriggerEnter(Collider obj) {
-		if(obj.GetComponent<Collider>().tag == "Opponent") {
+		if(obj.tag == "Opponent") {
 			// Random.Range with int bounds excludes the upper bound, so rnd is 1 to 4, one per
 			// crash clip.
 			int rnd =  Random.Range(1,5);
@@ -402,7 +402,7 @@ public class PlayerCar_AI : MonoBehaviour {
 			obj.GetComponent<OpponenetCrash>().IamCrash();
 			// Hits during boost or slow motion cost no health.
 			if (!touchLockUp && !touchLockDown) {
-				HealthBarImg.fillAmount -= 1.0f / maxAllowHit * 1.0f;
+				HealthBarImg.fillAmount -= 1.0f / maxAllowHit;
 				if (healthPoint < maxAllowHit) {
 					healthPoint++;
 				} else if (healthPoint >= maxAllowHit && !onceHit) {
@@ -415,41 +415,41 @@ public class PlayerCar_AI : MonoBehaviour {
 
 		//---------------------------------
 
-		else if (obj.GetComponent<Collider>().gameObject.tag == "FuelPickUp") {
+		else if (obj.tag == "FuelPickUp") {
 			source.PlayOneShot(fuelCollect);
 			REFILL = true;
 			obj.gameObject.SetActive(false);
 		}
-		else if (obj.GetComponent<Collider>().gameObject.tag == "CashPickUp") {			
+		else if (obj.tag == "CashPickUp") {			
 			PlayerPrefs.SetInt("CURRENT_CASH", PlayerPrefs.GetInt("CURRENT_CASH", 0) + 10);
 			source.PlayOneShot(cashCollect);
 			obj.gameObject.SetActive(false);
 		}
-		else if (obj.GetComponent<Collider>().gameObject.tag == "HealthPickUp") {
+		else if (obj.tag == "HealthPickUp") {
 			source.PlayOneShot(healthCollect);
 			obj.gameObject.SetActive(false);
 			// Restores one hit's worth of bar, or fills it and resets healthPoint to 1 when less
 			// than one step is missing.
-			if (HealthBarImg.fillAmount < (1.0f - (1.0f / maxAllowHit * 1.0f))) {
-				HealthBarImg.fillAmount += 1.0f / maxAllowHit * 1.0f;
+			if (HealthBarImg.fillAmount < (1.0f - (1.0f / maxAllowHit))) {
+				HealthBarImg.fillAmount += 1.0f / maxAllowHit;
 				healthPoint--;
-			} else if (HealthBarImg.fillAmount >= (1.0f - (1.0f / maxAllowHit * 1.0f))) {
+			} else if (HealthBarImg.fillAmount >= (1.0f - (1.0f / maxAllowHit))) {
 				HealthBarImg.fillAmount = 1;
 				healthPoint = 1;
 			}
-		} else if (obj.GetComponent<Collider>().gameObject.tag == "BoostPickUp") {
+		} else if (obj.tag == "BoostPickUp") {
 			source.PlayOneShot(boostCollect);
 			obj.gameObject.SetActive(false);
 			BoostPlus1Obj.SetActive(true);            
 			PlayerPrefs.SetInt("Boost_PickUNum", PlayerPrefs.GetInt("Boost_PickUNum", 0) + 1);
-		} else if (obj.GetComponent<Collider>().gameObject.tag == "MotionPickUp") {
+		} else if (obj.tag == "MotionPickUp") {
 			source.PlayOneShot(slowPickUp);
 
 			obj.gameObject.SetActive(false);
 			MotionPlus1Obj.SetActive(true);
 			PlayerPrefs.SetInt("Slow_PickUpNum", PlayerPrefs.GetInt("Slow_PickUpNum", 0) + 1);
 		}
-		else if (obj.GetComponent<Collider> ().gameObject.tag == "RevivePickUp") {
+		else if (obj.tag == "RevivePickUp") {
 			obj.gameObject.SetActive (false);
 			PlayerPrefs.SetInt ("REVIVE_PICKUP_NUMBERS", PlayerPrefs.GetInt ("REVIVE_PICKUP_NUMBERS", 0) + 1);
 		}
