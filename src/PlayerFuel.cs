@@ -9,7 +9,7 @@ public class PlayerFuel : MonoBehaviour
 {
 
 	RectTransform FuelBarImg;
-	float FuelConsumtionSpeed = 0.05f;
+	float FuelConsumptionSpeed = 0.05f;
 	bool Once;
 	public bool REFILL;
 
@@ -29,7 +29,7 @@ public class PlayerFuel : MonoBehaviour
 		if (!REFILL) {
 			if (gameObject.GetComponent<Image> ().fillAmount >= 0.000001f) {
 				// At 0.05 per second a full bar lasts about 20 seconds of scaled time.
-				gameObject.GetComponent<Image> ().fillAmount -= FuelConsumtionSpeed * Time.deltaTime;
+				gameObject.GetComponent<Image> ().fillAmount -= FuelConsumptionSpeed * Time.deltaTime;
 			} else {
 				if (!Once) {
 					Once = true;

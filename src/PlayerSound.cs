@@ -7,7 +7,7 @@ public class PlayerSound : MonoBehaviour {
 	[FMODUnity.EventRef]
 	public string engineSound;
 	FMOD.Studio.EventInstance playerEvt;
-	FMOD.Studio.ParameterInstance ThrottleValue;
+	FMOD.Studio.ParameterInstance RpmParam;
 	FMOD.Studio.ParameterInstance LoadParam;
 
 	public hoMove hm;
@@ -16,7 +16,7 @@ public class PlayerSound : MonoBehaviour {
 	void Start () {
 		hm = GameObject.Find ("GrandParent").GetComponent<hoMove> ();
 		playerEvt = FMODUnity.RuntimeManager.CreateInstance (engineSound);		
-		playerEvt.getParameter ("Rpm", out ThrottleValue);
+		playerEvt.getParameter ("Rpm", out RpmParam);
 		playerEvt.getParameter ("Load", out LoadParam);
 		playerEvt.start ();
 
@@ -29,7 +29,7 @@ public class PlayerSound : MonoBehaviour {
 
 	void LateUpdate() {
 		// At speed 120, Rpm is 11000 and Load is 0; at speed 0 they are 1000 and -2000.
-		ThrottleValue.setValue(1000 + 10000 * hm.speed / 120);
+		RpmParam.setValue(1000 + 10000 * hm.speed / 120);
 		LoadParam.setValue(-2000 + 2000 * hm.speed / 120);
 	}
 
