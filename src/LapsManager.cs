@@ -27,7 +27,6 @@ public class LapsManager : MonoBehaviour {
         semiFinal = false;
         crossTheLine = false;
         source = GetComponent<AudioSource>();
-        GameManager.GetComponent<GM>();
         lapText.text =""+  currentLap + "/" + totalLaps;
         if(PlayerPrefs.GetInt("SOUND",0) == 1)
         {
